@@ -1,0 +1,94 @@
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Windows.Storage;
+
+namespace Telvelor.ApplicationModel.Search
+{
+    /// <summary>
+    /// Most-recent-first list of search strings, at most Capacity entries, written to the app's
+    /// local folder after every Add or Clear.
+    /// </summary>
+    public class SearchHistory : ObservableCollection<string>
+    {
+        public const int Capacity = 30;
+        const string FileName = "search-history.dat";
+        static SearchHistory _Instance;
+
+        SearchHistory() : base()
+        {
+            Restore();
+        }
+
+        public static SearchHistory GetForCurrentView()
+        {
+            if (_Instance == null)
+                _Instance = new SearchHistory();
+            return _Instance;
+        }
+
+        /// <summary>
+        /// Replaces the whole file with each entry written as a length-prefixed string, in list
+        /// order.
+        /// </summary>
+        async void Save()
+        {
+            try
+            {
+                var file = await ApplicationData.Current.LocalFolder.CreateFileAsync(FileName, CreationCollisionOption.ReplaceExisting);
+                using (var stream = await file.OpenStreamForWriteAsync())
+                using (var writer = new BinaryWriter(stream))
+                    foreach (var item in this)
+                        writer.Write(item);
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// Called from the constructor, so stored entries arrive only after the file is opened, not
+        /// before GetForCurrentView returns. Empty strings are skipped.
+        /// </summary>
+        async void Restore()
+        {
+            try
+            {
+                var file = await ApplicationData.Current.LocalFolder.GetFileAsync(FileName);
+                using (var stream = await file.OpenStreamForReadAsync())
+                using (var reader = new BinaryReader(stream))
+                    while (reader.PeekChar() != -1)
+                    {
+                        var item = reader.ReadString();
+                        if (!string.IsNullOrEmpty(item))
+                            base.Add(item);
+                    }
+            }
+            catch { }
+        }
+
+        /// <summary>
+        /// An existing equal entry is moved to the front rather than duplicated.
+        /// </summary>
+        public new void Add(string item)
+        {
+            for (int i = 0; i < base.Count; i++)
+                if (base[i] == item)
+                {
+                    base.RemoveAt(i);
+                    break;
+                }
+            // With 30 entries and a new term, index 29 (the oldest) is dropped and the new term
+            // goes to index 0. A repeated term was already removed above, so it never evicts
+            // another entry.
+            if (base.Count >= Capacity)
+                base.RemoveAt(Capacity - 1);
+            base.Insert(0, item);
+            Save();
+        }
+
+        public new void Clear()
+        {
+            base.Clear();
+            Save();
+        }
+    }
+}

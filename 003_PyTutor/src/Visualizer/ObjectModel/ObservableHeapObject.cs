@@ -1,0 +1,56 @@
+using System;
+using System.ComponentModel;
+
+namespace PyTutor.Visualizer.ObjectModel
+{
+    /// <summary>
+    /// A heap object with a fixed id for binding; its label is derived from the object.
+    /// </summary>
+    public class ObservableHeapObject : INotifyPropertyChanged
+    {
+        string _Label = "";
+        public ObservableHeapObject(uint id)
+        {
+            RefranceId = id;
+        }
+
+        public uint RefranceId { get; private set; }
+
+        public string Label
+        {
+            get { return _Label; }
+            set
+            {
+                if (_Label != value)
+                {
+                    _Label = value;
+                    OnPropertyChanged("Label");
+                }
+            }
+        }
+
+        PyObject.IPythonObject _Object;
+        public PyObject.IPythonObject Object
+        {
+            get { return _Object; }
+            set
+            {
+                // Compared by reference. Label is refreshed through the field, so listeners get an
+                // "Object" notification but none for "Label".
+                if (_Object != value)
+                {
+                    _Object = value;
+                    _Label = PyObject.Helper.GetLabel(_Object);
+                    OnPropertyChanged("Object");
+                }
+            }
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+        private void OnPropertyChanged(string property)
+        {
+            if (PropertyChanged != null)
+                PropertyChanged(this, new PropertyChangedEventArgs(property));
+        }
+    }
+}

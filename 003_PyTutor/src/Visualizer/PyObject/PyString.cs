@@ -1,0 +1,18 @@
+using System;
+using PyTutor;
+
+namespace PyTutor.Visualizer.PyObject
+{
+    /// <summary>
+    /// Python string value; isUnicode picks UnicodeString over String.
+    /// </summary>
+    public class PyString : PyObject
+    {
+        public PyString( string value, bool isUnicode )
+            : base( isUnicode ? PythonObjectType.UnicodeString : PythonObjectType.String )
+        {
+            this.Value = value;
+        }
+        public string Value { get; private set; }
+    }
+}
