@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Runtime.InteropServices.WindowsRuntime;
 using Windows.Foundation.Collections;
 
 namespace Telvelor.Collections
@@ -12,22 +11,15 @@ namespace Telvelor.Collections
     /// </summary>
     public class ObservableVector<T> : Collection<T>, IObservableVector<T>
     {
-        EventRegistrationTokenTable<VectorChangedEventHandler<T>> _VectorChanged;
-
         public ObservableVector() { }
         public ObservableVector(IList<T> source) : base(source) { }
 
-        /// <summary>
-        /// Windows Runtime events use token-based add and remove, so handlers are kept in an
-        /// EventRegistrationTokenTable that is created on first use.
-        /// </summary>
-        public event VectorChangedEventHandler<T> VectorChanged { add { return EventRegistrationTokenTable<VectorChangedEventHandler<T>>.GetOrCreateEventRegistrationTokenTable(ref _VectorChanged).AddEventHandler(value); } remove { EventRegistrationTokenTable<VectorChangedEventHandler<T>>.GetOrCreateEventRegistrationTokenTable(ref _VectorChanged).RemoveEventHandler(value); } }
+        public event VectorChangedEventHandler<T> VectorChanged;
 
         void RaiseVectorChanged(CollectionChange collectionChange, int index)
         {
-            // InvocationList is null while no handler is registered.
-            if (EventRegistrationTokenTable<VectorChangedEventHandler<T>>.GetOrCreateEventRegistrationTokenTable(ref _VectorChanged).InvocationList != null)
-                EventRegistrationTokenTable<VectorChangedEventHandler<T>>.GetOrCreateEventRegistrationTokenTable(ref _VectorChanged).InvocationList(this, new ObservableVectorChangedEventArgs { CollectionChange = collectionChange, Index = (uint)index });
+            if (VectorChanged != null)
+                VectorChanged(this, new ObservableVectorChangedEventArgs { CollectionChange = collectionChange, Index = (uint)index });
         }
 
         protected override void SetItem(int index, T item)

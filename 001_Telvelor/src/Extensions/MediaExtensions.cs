@@ -1,11 +1,13 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices.WindowsRuntime;
 using System.Threading.Tasks;
 using Windows.Foundation;
 using Windows.Graphics.Imaging;
 using Windows.Storage;
 using Windows.Storage.Streams;
 using Windows.UI;
+using Windows.UI.Xaml;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Imaging;
 using Telvelor.UI.Xaml.Media;
@@ -138,6 +140,27 @@ namespace Telvelor.Extensions
 				}
 			}
 
+		}
+
+		/// <summary>
+		/// Renders the element as it is laid out, at its full size even where it is scrolled out of
+		/// view.
+		/// </summary>
+		public static async Task<WriteableBitmap> RenderAsBitmap(this FrameworkElement element)
+		{
+			var targetBitmap = new RenderTargetBitmap();
+			await targetBitmap.RenderAsync(element);
+			return await targetBitmap.ToWriteableBitmap();
+		}
+
+		/// <summary>
+		/// Like RenderAsBitmap, with the fully transparent pixels painted in the background colour.
+		/// </summary>
+		public static async Task<WriteableBitmap> RenderAsBitmap(this FrameworkElement element, Color background)
+		{
+			var bitmap = await element.RenderAsBitmap();
+			bitmap.Replace(Colors.Transparent, background);
+			return bitmap;
 		}
 	}
 }

@@ -15,6 +15,16 @@ namespace PyTutor.Flyouts
         private TracesPresenter tracesPresenter;
 
         /// <summary>
+        /// The presenter is kept only after the XAML loads, so Checked events raised while
+        /// loading render nothing.
+        /// </summary>
+        public ExportFlyout(TracesPresenter tracesPresenter)
+        {
+            this.InitializeComponent();
+            this.tracesPresenter = tracesPresenter;
+        }
+
+        /// <summary>
         /// Async void, so callers cannot await it. Any render failure is swallowed, leaving the
         /// previous preview in place, and the ring is always switched off afterwards.
         /// </summary>

@@ -5,9 +5,7 @@ using Windows.Storage;
 using Windows.Storage.Pickers;
 using Windows.UI.Xaml;
 
-using Telvelor.UI.Pickers;
 using Telvelor.UI.Commands;
-using Telvelor.UI.Storage;
 using Telvelor.ApplicationModel.Navigation;
 
 using PyTutor.Data;

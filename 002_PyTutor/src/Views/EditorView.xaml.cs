@@ -8,7 +8,6 @@ using Windows.UI.Xaml.Data;
 using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
-using PyTutor.Utils;
 using PyTutor.Models;
 using Windows.ApplicationModel.DataTransfer;
 using PyTutor.Text;

@@ -1,4 +1,3 @@
-using Telvelor.Common;
 using Telvelor.Extensions;
 using System;
 using System.Collections.Generic;

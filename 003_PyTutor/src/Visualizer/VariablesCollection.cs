@@ -18,7 +18,7 @@ namespace PyTutor.Visualizer
             {
                 // Each entry is a [name, value] pair; a shorter array throws.
                 var item = obj.GetArray( );
-                result.Add( item[ 0 ].GetString( ), Helper.GetPythonObject( item[ 1 ] ) );
+                result.Add( item[ 0 ].GetString( ), PyObject.Helper.GetPythonObject( item[ 1 ] ) );
             }
             return result;
         }

@@ -28,6 +28,13 @@ namespace Telvelor.UI.Xaml
         /// </summary>
         private object args;
 
+        public ViewFrame()
+        {
+            DefaultStyleKey = typeof(ViewFrame);
+            Loaded += OnLoaded;
+            SizeChanged += OnSizeChanged;
+        }
+
         #region IsCompact (bool)
 
         /// <summary>

@@ -20,6 +20,12 @@ namespace PyTutor.UI.Controls
     {
         bool itemChanged = false;
 
+        public HeapItemsPresenter()
+        {
+            this.DefaultStyleKey = typeof(HeapItemsPresenter);
+            this.LayoutUpdated += OnLayoutUpdated;
+        }
+
         internal void InformItemsChanged()
         {
             itemChanged = true;

@@ -1,6 +1,4 @@
 using Telvelor.Extensions;
-using Telvelor.Interop.Enum;
-using PyTutor.Core.UI.Control;
 using PyTutor.UI.Controls;
 using PyTutor.Visualizer.ObjectModel;
 using PyTutor.Visualizer.PyObject;

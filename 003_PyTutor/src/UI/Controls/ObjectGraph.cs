@@ -24,6 +24,16 @@ namespace PyTutor.UI.Controls
         public static readonly DependencyProperty TraceProperty = DependencyProperty.Register(nameof(Trace), typeof(ObservableTrace), typeof(ObjectGraph), new PropertyMetadata(null, OnTracePropertyChanged));
         public static readonly DependencyProperty ConnectorsProperty = DependencyProperty.Register(nameof(Connectors), typeof(PathFigureCollection), typeof(ObjectGraph), new PropertyMetadata(null));
 
+        public ObjectGraph()
+        {
+            // Created once and handed to the PART_Path geometry, so it is cleared and refilled,
+            // never replaced.
+            Connectors = new PathFigureCollection();
+            this.DefaultStyleKey = typeof(ObjectGraph);
+            this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
+        }
+
         private HeapPresenter heapPresenter;
 
         private StackPresenter stackPresenter;

@@ -21,6 +21,13 @@ namespace PyTutor.UI.Controls
         private int textLength = 0;
         string _Text;
 
+        public SyntaxEditor()
+        {
+            this.DefaultStyleKey = typeof(SyntaxEditor);
+            this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
+        }
+
         ScrollViewer _LineNumerScroll;
         ScrollViewer _TextViewScroll;
 

@@ -3,6 +3,7 @@ using System;
 using System.Text;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
+using Windows.UI.Xaml.Media.Animation;
 
 namespace PyTutor.UI.Controls
 {
@@ -12,6 +13,22 @@ namespace PyTutor.UI.Controls
     /// </summary>
     public class SyntaxViewer : Control
     {
+        public SyntaxViewer()
+        {
+            this.DefaultStyleKey = typeof(SyntaxViewer);
+            Unloaded += OnUnloaded;
+
+            // Slides HighlightTop from key frame 0 (where the marker is) to key frame 1 (the
+            // selected line); OnSelectedLineChanged fills in both values.
+            var slide = new DoubleAnimationUsingKeyFrames { EnableDependentAnimation = true };
+            slide.KeyFrames.Add(new DiscreteDoubleKeyFrame { KeyTime = TimeSpan.Zero });
+            slide.KeyFrames.Add(new EasingDoubleKeyFrame { KeyTime = TimeSpan.FromMilliseconds(250), EasingFunction = new QuadraticEase() });
+            Storyboard.SetTarget(slide, this);
+            Storyboard.SetTargetProperty(slide, "HighlightTop");
+            highlightLineStoryboard = new Storyboard();
+            highlightLineStoryboard.Children.Add(slide);
+        }
+
         /// <summary>
         /// The marker's current top. Each move reads it as the starting key frame, so the marker
         /// slides from where it last was.

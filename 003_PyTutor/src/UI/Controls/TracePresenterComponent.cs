@@ -8,7 +8,7 @@ namespace PyTutor.UI.Controls
 
     public enum TracePresenterComponent
     {
-        Host,
+        Both,
         SourceCode,
         ObjectGraph,
         StandardOutput

@@ -9,7 +9,6 @@ using System.Windows.Input;
 
 using Telvelor.Extensions;
 using Telvelor.UI.Commands;
-using Telvelor.UI.Controls;
 using Telvelor.UI.Converters;
 using Telvelor.UI.Xaml;
 using Telvelor.UI.Xaml.Controls;
@@ -39,6 +38,9 @@ namespace PyTutor.UI.Controls
 		/// </summary>
 		public TracesPresenter()
 		{
+			this.DefaultStyleKey = typeof(TracesPresenter);
+			this.Loaded += this.OnLoaded;
+			this.SizeChanged += this.OnSizeChanged;
 		}
 
 		/// <summary>
@@ -128,7 +130,7 @@ namespace PyTutor.UI.Controls
 					{
 						// The runtime message is appended straight after the resource text, with
 						// no separator added here.
-						string message = Resources.GetString("INTERNAL_ERROR_MSG") + ((dynamic)trace).Message;
+						string message = PyTutor.Resources.GetString("INTERNAL_ERROR_MSG") + ((dynamic)trace).Message;
 						this.ShowException("500 Internal Server Error", message);
 						this.ShowExceptionDialog(message, ((dynamic)trace).ExceptionType + " Raise");
 					}
@@ -136,10 +138,10 @@ namespace PyTutor.UI.Controls
 
 				case VisualizerTraceType.Overflow:
 					{
-						var content = Resources.GetString("INSTRUCTION_OVERFLOW_MSG");
+						var content = PyTutor.Resources.GetString("INSTRUCTION_OVERFLOW_MSG");
 
 						this.ShowException("Instruction Limit Overflow", content);
-						this.ShowExceptionDialog(content, Resources.GetString("INSTRUCTION_OVERFLOW"));
+						this.ShowExceptionDialog(content, PyTutor.Resources.GetString("INSTRUCTION_OVERFLOW"));
 					}
 					break;
 
@@ -163,7 +165,7 @@ namespace PyTutor.UI.Controls
 						// Offset 7".
 						string message = string.Format("{2}\nOn Line {0}, Offset {1}", ndtrace.LineNo, ndtrace.Offset, ndtrace.Message);
 						this.ShowException("Error in User Input", message);
-						this.ShowExceptionDialog(message, Resources.GetString("INPUT_EXCEPTION_TITLE"));
+						this.ShowExceptionDialog(message, PyTutor.Resources.GetString("INPUT_EXCEPTION_TITLE"));
 					}
 					break;
 

@@ -8,10 +8,10 @@ namespace PyTutor.Visualizer.PyObject
     public class PyNumber : PyObject
     {
         /// <summary>
-        /// isFloat picks Float; otherwise the type is Numeric.
+        /// isFloat picks Float; otherwise the type is Number.
         /// </summary>
         public PyNumber( String numberRep, bool isFloat )
-            : base( isFloat ? PythonObjectType.Float : PythonObjectType.Numeric )
+            : base( isFloat ? PythonObjectType.Float : PythonObjectType.Number )
         {
             this.Value = numberRep;
         }

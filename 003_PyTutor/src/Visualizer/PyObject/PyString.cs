@@ -4,12 +4,12 @@ using PyTutor;
 namespace PyTutor.Visualizer.PyObject
 {
     /// <summary>
-    /// Python string value; isUnicode picks UnicodeString over String.
+    /// Python string value; isUnicode picks Unicode over String.
     /// </summary>
     public class PyString : PyObject
     {
         public PyString( string value, bool isUnicode )
-            : base( isUnicode ? PythonObjectType.UnicodeString : PythonObjectType.String )
+            : base( isUnicode ? PythonObjectType.Unicode : PythonObjectType.String )
         {
             this.Value = value;
         }

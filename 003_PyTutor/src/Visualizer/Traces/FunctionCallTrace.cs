@@ -51,7 +51,7 @@ namespace PyTutor.Visualizer.Traces
             
             List<IPythonObject> args = new List<IPythonObject>( );
             // A missing "FAG" gives an empty argument list.
-            jsonObject.TryGet( "FAG" ).TryGetArray( ).TryForEach( e => args.Add( Helper.GetPythonObject( e ) ) );
+            jsonObject.TryGet( "FAG" ).TryGetArray( ).TryForEach( e => args.Add( PyObject.Helper.GetPythonObject( e ) ) );
             result.Arguments = new ReadOnlyCollection<IPythonObject>( args );
 
             return result;

@@ -39,7 +39,7 @@ namespace PyTutor.Visualizer.Traces
             FunctionReturnTrace result = new FunctionReturnTrace( )
             {
                 LineNo = jsonObject.TryGet( "LNO" ).TryGetInteger( ),
-                ReturnValue = Helper.GetPythonObject( jsonObject.TryGet( "FRT" ) ),
+                ReturnValue = PyObject.Helper.GetPythonObject( jsonObject.TryGet( "FRT" ) ),
                 FunctionName = jsonObject.TryGet( "FNC" ).TryGetString( ),
                 StandardOutput = jsonObject.TryGet( "STO" ).TryGetString( ),
                 Stack = StackFrameCollection.LoadJson( jsonObject.TryGet( "STK" ).TryGetArray( ) ),

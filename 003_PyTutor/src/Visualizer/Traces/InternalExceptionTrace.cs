@@ -19,8 +19,8 @@ namespace PyTutor.Visualizer.Traces
 
         VisualizerTraceType IVisualizerTrace.TraceType
         {
-            // Reports the Exception trace type, the same as ExceptionTrace.
-            get { return VisualizerTraceType.Exception; }
+            // A RuntimeException: TracesPresenter shows it as an internal error, not an ExceptionTrace.
+            get { return VisualizerTraceType.RuntimeException; }
         }
 
         // Always -1

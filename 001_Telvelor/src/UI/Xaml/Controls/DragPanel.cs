@@ -32,6 +32,14 @@ namespace Telvelor.UI.Xaml.Controls
         public static readonly DependencyProperty CanResizeProperty =
             DependencyProperty.Register("CanResize", typeof(bool), typeof(DragPanel), new PropertyMetadata(true));
 
+        public DragPanel()
+        {
+            this.DefaultStyleKey = typeof(DragPanel);
+            this.Loaded += OnLoaded;
+            this.Unloaded += OnUnloaded;
+            // A panel that is shown again comes up above its siblings.
+            new PropertyChangeEventSource<Visibility>(this, "Visibility").ValueChanged += OnVisibilityChanged;
+        }
 
         /// <summary>
         /// Only a parent that is a FrameworkElement is kept; any other parent leaves this null.

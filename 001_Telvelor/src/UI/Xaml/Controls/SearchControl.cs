@@ -30,6 +30,12 @@ namespace Telvelor.UI.Xaml.Controls
     {
         private Storyboard showAppbar, closeAppbar;
 
+        public SearchControl()
+        {
+            this.DefaultStyleKey = typeof(SearchControl);
+            this.SizeChanged += OnSizeChanged;
+        }
+
         public AppBar AppBar
         {
             get { return (AppBar)GetValue(AppBarProperty); }

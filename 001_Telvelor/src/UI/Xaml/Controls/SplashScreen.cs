@@ -23,6 +23,12 @@ namespace Telvelor.UI.Xaml.Controls
         private Storyboard startupAnimation;
         private Storyboard closeAnimation;
 
+        public SplashScreen()
+        {
+            this.DefaultStyleKey = typeof(SplashScreen);
+            this.Loaded += OnLoaded;
+        }
+
         protected override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
@@ -73,7 +79,9 @@ namespace Telvelor.UI.Xaml.Controls
                 return;
 
             this.Visibility = Visibility.Collapsed;
-            closeAnimation.Completed -= OnCloseAnimationCompleted;
+            // Close reaches here without a storyboard when the template has none or is gone.
+            if (closeAnimation != null)
+                closeAnimation.Completed -= OnCloseAnimationCompleted;
             closeAnimation = null;
             startupAnimation = null;
             // Clearing the template releases the visual tree along with its animations.

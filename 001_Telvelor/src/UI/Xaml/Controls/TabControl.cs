@@ -24,11 +24,19 @@ namespace Telvelor.UI.Xaml.Controls
     [TemplateVisualState(Name="Closed", GroupName = "AppBarStates")]
     public class TabControl : Control
     {
+        public TabControl()
+        {
+            DefaultStyleKey = typeof(TabControl);
+            // Created before the template exists, since applying it asks the add command whether
+            // it can run, and XAML content is added to it.
+            Tabs = new CollectionVector<TabView>();
+            Loaded += OnLoaded;
+        }
+
         #region PROPERTIES
 
         /// <summary>
-        /// Nothing shown in this file subscribes this handler, so this reset to the first tab runs
-        /// only if it is hooked up elsewhere.
+        /// Each time the control is loaded the first tab is selected again.
         /// </summary>
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
@@ -66,7 +74,7 @@ namespace Telvelor.UI.Xaml.Controls
         }
 
         /// <summary>
-        /// Default is null. Add creates the collection on first use, and OnSelectedIndexChanged and
+        /// Default is null, but the constructor sets an empty collection; OnSelectedIndexChanged and
         /// CanAddCommandExecuted assume it is non-null.
         /// </summary>
         public static readonly DependencyProperty TabsProperty = DependencyProperty.Register("Tabs", typeof(CollectionVector<TabView>), typeof(TabControl), new PropertyMetadata(null, OnTabsPropertyChanged));

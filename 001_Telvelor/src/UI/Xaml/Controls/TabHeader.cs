@@ -12,14 +12,42 @@ namespace Telvelor.UI.Xaml.Controls
     public sealed class TabHeader : ItemsControl
     {
         /// <summary>
-        /// Nothing shown adds items to _Containers. Select(int) works only as far as it is
-        /// populated.
+        /// The prepared containers in item order, so Select(int) takes the same index as Items.
         /// </summary>
         private List<TabHeaderItem> _Containers = new List<TabHeaderItem>();
         public TabHeader()
         {
             base.DefaultStyleKey = typeof(TabHeader);
         }
+
+        protected override bool IsItemItsOwnContainerOverride(object item)
+        {
+            return item is TabHeaderItem;
+        }
+
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new TabHeaderItem();
+        }
+
+        protected override void PrepareContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.PrepareContainerForItemOverride(element, item);
+            var container = (TabHeaderItem)element;
+            _Containers.Insert(Math.Min(Items.IndexOf(item), _Containers.Count), container);
+            container.PointerPressed += OnTabPointerPressed;
+            container.CloseRequest += OnTabCloseRequest;
+        }
+
+        protected override void ClearContainerForItemOverride(DependencyObject element, object item)
+        {
+            base.ClearContainerForItemOverride(element, item);
+            var container = (TabHeaderItem)element;
+            _Containers.Remove(container);
+            container.PointerPressed -= OnTabPointerPressed;
+            container.CloseRequest -= OnTabCloseRequest;
+        }
+
         private void OnTabPointerPressed(object sender, PointerRoutedEventArgs e)
         {
             // The visual selection changes before listeners are told, so the header is already

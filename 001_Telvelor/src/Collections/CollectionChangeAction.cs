@@ -1,0 +1,10 @@
+namespace Telvelor.Collections
+{
+    public enum CollectionChangeAction
+    {
+        ItemInserted,
+        ItemRemoved,
+        ItemChanged,
+        Reset
+    }
+}

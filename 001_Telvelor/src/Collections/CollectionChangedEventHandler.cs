@@ -1,0 +1,4 @@
+namespace Telvelor.Collections
+{
+    public delegate void CollectionChangedEventHandler<T>(CollectionVector<T> sender, CollectionChangedEventArgs e);
+}

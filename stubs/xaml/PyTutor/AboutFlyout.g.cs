@@ -1,0 +1,25 @@
+// Stands in for the code the UWP XAML compiler generates for
+// 002_PyTutor/src/Flyouts/AboutFlyout.xaml (the compiler is absent off Windows).
+using System;
+using Windows.UI.Xaml;
+
+namespace PyTutor.Flyouts
+{
+    partial class AboutFlyout
+    {
+        private AboutFlyout root;
+
+        private bool _contentLoaded;
+
+        public void InitializeComponent()
+        {
+            if (_contentLoaded)
+                return;
+            _contentLoaded = true;
+
+            Application.LoadComponent(this, new Uri("ms-appx:///Flyouts/AboutFlyout.xaml"));
+
+            root = (AboutFlyout)FindName("root");
+        }
+    }
+}
