@@ -5,11 +5,19 @@ using Windows.ApplicationModel;
 using Windows.UI.Core;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;
+using Telvelor.UI.Xaml.Flyouts;
 
 namespace PyTutor.Flyouts
 {
     public sealed partial class AboutFlyout : SettingsFlyout, INotifyPropertyChanged
     {
+        public AboutFlyout()
+        {
+            this.InitializeComponent();
+            this.DataContext = this;
+            this.Loaded += OnLoaded;
+        }
+
         public event PropertyChangedEventHandler PropertyChanged; 
         private void OnPropertyChanged(string property)
         {
@@ -68,7 +76,8 @@ namespace PyTutor.Flyouts
 
         private void HandleFeedbackClick(object sender, RoutedEventArgs e)
         {
-
+            // Opened the same way as the settings pane's Feedback command.
+            new FeedbackFlyout(true).Show();
         }
     }
 }

@@ -13,6 +13,12 @@ namespace PyTutor.Flyouts
 {
     public sealed partial class OptionsFlyout : SettingsFlyout, INotifyPropertyChanged
     {
+        public OptionsFlyout()
+        {
+            this.InitializeComponent();
+            this.DataContext = this;
+            this.Loaded += OnLoaded;
+        }
         
         /// <summary>
         /// Sums the sizes of the files directly in the local folder and shows the total in

@@ -254,7 +254,18 @@ namespace PyTutor.Models
 
         void Execute_FindNextCommand()
         {
-
+            // Looks from the caret (the end of the last match) on, ignoring case, and from the top
+            // again when nothing is left below it.
+            var text = Script;
+            var index = text.IndexOf(SearchQuery, Math.Min(View.SelectionEnd, text.Length), StringComparison.OrdinalIgnoreCase);
+            if (index == -1)
+            {
+                index = text.IndexOf(SearchQuery, StringComparison.OrdinalIgnoreCase);
+            }
+            if (index != -1)
+            {
+                View.Select(index, SearchQuery.Length);
+            }
         }
         #endregion
 

@@ -76,6 +76,11 @@ namespace PyTutor.Shell
 
         private void OnCloseAllClick(object sender, RoutedEventArgs e)
         {
+            // Closing from the last tab keeps every close a plain removal at the end.
+            while (Tabs.Count > 0)
+            {
+                CloseTab(Tabs[Tabs.Count - 1]);
+            }
         }
     }
 }

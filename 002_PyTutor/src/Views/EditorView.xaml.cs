@@ -12,6 +12,8 @@ using PyTutor.Models;
 using Windows.ApplicationModel.DataTransfer;
 using PyTutor.Text;
 using PyTutor.Data;
+using Telvelor.Extensions;
+using Windows.UI.Text;
 
 namespace PyTutor.Views
 {
@@ -78,6 +80,26 @@ namespace PyTutor.Views
         public void AppendText(String text)
         {
             Editor.SetSelectionText(text);
+        }
+
+        /// <summary>
+        /// Where the editor's selection ends, which is the caret when nothing is selected.
+        /// </summary>
+        public int SelectionEnd
+        {
+            get { return Editor.GetFirstDescendant<RichEditBox>().Document.Selection.EndPosition; }
+        }
+
+        /// <summary>
+        /// Selects length characters from start in the editor's edit box and scrolls them into
+        /// view; the box takes focus so the selection shows.
+        /// </summary>
+        public void Select(int start, int length)
+        {
+            var textView = Editor.GetFirstDescendant<RichEditBox>();
+            textView.Document.Selection.SetRange(start, start + length);
+            textView.Document.Selection.ScrollIntoView(PointOptions.None);
+            textView.Focus(FocusState.Programmatic);
         }
     }
 }

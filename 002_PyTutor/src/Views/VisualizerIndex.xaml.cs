@@ -15,6 +15,8 @@ namespace PyTutor.Views
     {
         public VisualizerIndexView()
         {
+            ViewModel = new IndexViewModel(this);
+            this.InitializeComponent();
         }
 
         public IndexViewModel ViewModel { get; private set; }

@@ -2,12 +2,14 @@
 // 002_PyTutor/src/Flyouts/AboutFlyout.xaml (the compiler is absent off Windows).
 using System;
 using Windows.UI.Xaml;
+using Windows.UI.Xaml.Controls;
 
 namespace PyTutor.Flyouts
 {
     partial class AboutFlyout
     {
         private AboutFlyout root;
+        private Button FeedbackButton;
 
         private bool _contentLoaded;
 
@@ -20,6 +22,9 @@ namespace PyTutor.Flyouts
             Application.LoadComponent(this, new Uri("ms-appx:///Flyouts/AboutFlyout.xaml"));
 
             root = (AboutFlyout)FindName("root");
+            FeedbackButton = (Button)FindName("FeedbackButton");
+
+            FeedbackButton.Click += HandleFeedbackClick;
         }
     }
 }

@@ -11,6 +11,7 @@ namespace PyTutor.Shell
         private MenuFlyoutItem SwitchVisualizerItem;
         private MenuFlyoutItem PinToStartItem;
         private MenuFlyoutItem OpenFileItem;
+        private MenuFlyoutItem CloseAllItem;
 
         private bool _contentLoaded;
 
@@ -25,10 +26,12 @@ namespace PyTutor.Shell
             SwitchVisualizerItem = (MenuFlyoutItem)FindName("SwitchVisualizerItem");
             PinToStartItem = (MenuFlyoutItem)FindName("PinToStartItem");
             OpenFileItem = (MenuFlyoutItem)FindName("OpenFileItem");
+            CloseAllItem = (MenuFlyoutItem)FindName("CloseAllItem");
 
             SwitchVisualizerItem.Click += OnSwitchVisualizer;
             PinToStartItem.Click += OnPintoStartClicked;
             OpenFileItem.Click += OnOpenFileClick;
+            CloseAllItem.Click += OnCloseAllClick;
         }
     }
 }

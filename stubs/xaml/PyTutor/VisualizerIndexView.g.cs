@@ -34,6 +34,7 @@ namespace PyTutor.Views
             ExamplesGridView = (GridView)FindName("ExamplesGridView");
             ExampleGroupsGridView = (GridView)FindName("ExampleGroupsGridView");
 
+            SizeChanged += OnSizeChanged;
             ExamplesGridView.ItemClick += HandleExampleItemClick;
             ExampleGroupsGridView.ItemClick += HandleExampleGroupItemClick;
         }

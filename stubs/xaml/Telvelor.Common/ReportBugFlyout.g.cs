@@ -8,6 +8,7 @@ namespace Telvelor.UI.Xaml.Flyouts
 {
     partial class ReportBugFlyout
     {
+        private ReportBugFlyout root;
         private TextBlock ErrorTextBlock;
         private ProgressRing ProgressRing;
         private Button SubmitButton;
@@ -22,6 +23,7 @@ namespace Telvelor.UI.Xaml.Flyouts
 
             Application.LoadComponent(this, new Uri("ms-appx:///Telvelor.Common/UI/Xaml/Flyouts/ReportBugFlyout.xaml"));
 
+            root = (ReportBugFlyout)FindName("root");
             ErrorTextBlock = (TextBlock)FindName("ErrorTextBlock");
             ProgressRing = (ProgressRing)FindName("ProgressRing");
             SubmitButton = (Button)FindName("SubmitButton");
