@@ -22,7 +22,7 @@ import types
 from http.server import BaseHTTPRequestHandler, ThreadingHTTPServer
 from urllib.parse import parse_qs, unquote_plus, urlsplit
 
-VERSION = '1.0.0'
+VERSION = '1.0.0.0'   # all four parts: the About flyout shows Revision and Build
 SCRIPT = '<script>'     # file name the script is compiled under: frames with it are the user's
 STEP_LIMIT = 300        # S, C and R traces before the run is cut with O
 TIMEOUT = 10            # seconds a child process may take before the request fails with RE

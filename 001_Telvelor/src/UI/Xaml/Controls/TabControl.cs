@@ -479,8 +479,13 @@ namespace Telvelor.UI.Xaml.Controls
 
             Tabs.RemoveAt(index);
 
+            // A tab closed left of the selected one moves the selected tab one place left.
+            if (index < SelectedIndex)
+            {
+                SelectedIndex--;
+            }
             //Verify the need to change the index
-            if(index == SelectedIndex)
+            else if(index == SelectedIndex)
             {
                 // The neighbour to the left becomes selected. When the first tab is closed, the
                 // new first tab (index 0) is selected, or nothing if none remain.
@@ -497,6 +502,9 @@ namespace Telvelor.UI.Xaml.Controls
                 {
                     newIndex = 0;
                 }
+                // Cleared first: closing the first tab keeps index 0, and setting the same value
+                // again would leave the closed tab shown.
+                SelectedIndex = -1;
                 SelectedIndex = newIndex;
             }
         }
