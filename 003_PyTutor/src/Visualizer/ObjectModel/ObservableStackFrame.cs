@@ -54,53 +54,24 @@ namespace PyTutor.Visualizer.ObjectModel
         {
             this.Label = label;
 
-            if (vars.Count > _Variables.Count)
+            foreach (var item in vars)
             {
-                foreach (var item in vars)
+                var sfi = TryGetVariable(item.Key);
+                if (sfi != null)
                 {
-                    var sfi = TryGetVariable(item.Key);
-                    if (sfi != null)
-                    {
-                        sfi.Update(item.Value);
-                    }
-                    else
-                    {
-                        Variables.Add(new ObservableStackFrameItem(item.Key, item.Value));
-                    }
+                    sfi.Update(item.Value);
+                }
+                else
+                {
+                    Variables.Add(new ObservableStackFrameItem(item.Key, item.Value));
                 }
             }
-            else if (vars.Count < _Variables.Count)
-            {
-                // Indices are collected from the end, so they are in descending order. Removing
-                // [4, 1] in that order keeps index 1 valid after 4 goes.
-                List<int> toRemove = new List<int>();
 
-                for (int i = _Variables.Count - 1; i >= 0; i--)
-                {
-                    IPythonObject obj;
-                    if (vars.TryGetValue(_Variables[i].Label, out obj))
-                        _Variables[i].Update(obj);
-                    else
-                        toRemove.Add(i);
-                }
-
-                for (int i = 0; i < toRemove.Count; i++)
-                {
-                    _Variables.RemoveAt(toRemove[i]);
-                }
-            }
-            else /*vars.Count == _Variables.Count*/
+            // Names that are gone are removed from the end, so the indices still to visit stay valid.
+            for (int i = _Variables.Count - 1; i >= 0; i--)
             {
-                // Only names already shown are updated here. For any other name TryGetVariable
-                // returns null and the exception is swallowed, so that name is not added.
-                foreach (var item in vars)
-                {
-                    try
-                    {
-                        TryGetVariable(item.Key).Update(item.Value);
-                    }
-                    catch { }
-                }
+                if (!vars.ContainsKey(_Variables[i].Label))
+                    _Variables.RemoveAt(i);
             }
         }
 
