@@ -37,9 +37,11 @@ namespace Telvelor.Services
                 var bitmap = await ((FrameworkElement)Window.Current.Content).RenderAsBitmap();
                 await bitmap.SaveToFile(file);
 
-                var stream = await file.OpenStreamForReadAsync();
-                feedback.Snapshot = new byte[stream.Length];
-                stream.Read(feedback.Snapshot, 0, (int)stream.Length);
+                using (var stream = await file.OpenStreamForReadAsync())
+                {
+                    feedback.Snapshot = new byte[stream.Length];
+                    stream.ReadExactly(feedback.Snapshot, 0, (int)stream.Length);
+                }
             }
 
             // A false result means the service refused the feedback. Call failures are not caught

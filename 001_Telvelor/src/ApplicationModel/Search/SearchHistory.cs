@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Runtime.CompilerServices;
+using System.Threading;
 using Windows.Storage;
 
 namespace Telvelor.ApplicationModel.Search
@@ -15,6 +16,9 @@ namespace Telvelor.ApplicationModel.Search
         public const int Capacity = 30;
         const string FileName = "search-history.dat";
         static SearchHistory _Instance;
+        // Held by Restore and by each Save, so the file is read before it is first replaced and
+        // two saves never write it at once.
+        readonly SemaphoreSlim _FileLock = new SemaphoreSlim(1);
 
         SearchHistory() : base()
         {
@@ -34,6 +38,7 @@ namespace Telvelor.ApplicationModel.Search
         /// </summary>
         async void Save()
         {
+            await _FileLock.WaitAsync();
             try
             {
                 var file = await ApplicationData.Current.LocalFolder.CreateFileAsync(FileName, CreationCollisionOption.ReplaceExisting);
@@ -43,14 +48,17 @@ namespace Telvelor.ApplicationModel.Search
                         writer.Write(item);
             }
             catch { }
+            finally { _FileLock.Release(); }
         }
 
         /// <summary>
         /// Called from the constructor, so stored entries arrive only after the file is opened, not
-        /// before GetForCurrentView returns. Empty strings are skipped.
+        /// before GetForCurrentView returns. They go after any term added meanwhile; empty strings,
+        /// terms already listed and entries beyond Capacity are skipped.
         /// </summary>
         async void Restore()
         {
+            await _FileLock.WaitAsync();
             try
             {
                 var file = await ApplicationData.Current.LocalFolder.GetFileAsync(FileName);
@@ -59,11 +67,12 @@ namespace Telvelor.ApplicationModel.Search
                     while (reader.PeekChar() != -1)
                     {
                         var item = reader.ReadString();
-                        if (!string.IsNullOrEmpty(item))
+                        if (!string.IsNullOrEmpty(item) && !base.Contains(item) && base.Count < Capacity)
                             base.Add(item);
                     }
             }
             catch { }
+            finally { _FileLock.Release(); }
         }
 
         /// <summary>

@@ -398,7 +398,9 @@ namespace Telvelor.UI.Xaml.Controls
         /// </summary>
         private void RequestSuggestion()
         {
-            if (this.searchSuggestionsRequestedHandler != null)
+            // Read once here, so a listener leaving while the request is queued is still called.
+            var handler = this.searchSuggestionsRequestedHandler;
+            if (handler != null)
             {
                 var queryText = QueryText;
                 // The earlier request is completed and the old suggestions cleared before the new
@@ -410,7 +412,7 @@ namespace Telvelor.UI.Xaml.Controls
                     var requestEventArgs = new SearchSuggestionRequestEventArgs() { QueryText = queryText, Request = new SearchSuggestionsRequest(_Deferral) };
                     // The handler runs on a thread-pool thread and must not touch UI objects
                     // directly; it hands suggestions back through the request.
-                    this.searchSuggestionsRequestedHandler(this, requestEventArgs);
+                    handler(this, requestEventArgs);
                 });
             }
         }

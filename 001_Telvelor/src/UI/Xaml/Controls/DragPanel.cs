@@ -193,8 +193,9 @@ namespace Telvelor.UI.Xaml.Controls
 
         /// <summary>
         /// Shifts every sibling above this panel down one step, then places this panel at the child
-        /// count, so it ends on top. Example: with three children at 0, 1 and 2 and this one at 0,
-        /// the others drop to 0 and 1 and this one becomes 3.
+        /// count, or above the highest index left if that is higher, so it ends on top. Example:
+        /// with three children at 0, 1 and 2 and this one at 0, the others drop to 0 and 1 and this
+        /// one becomes 3.
         /// </summary>
         public void BringToFront()
         {
@@ -208,13 +209,14 @@ namespace Telvelor.UI.Xaml.Controls
                 UIElement child = (UIElement)VisualTreeHelper.GetChild(ParentElement, i);
                 // The panel itself is among the children but is never moved here, because its own
                 // index is not greater than oldOrder.
-                maxZIndex = Canvas.GetZIndex(child);
-                if (maxZIndex > oldOrder)
+                int zIndex = Canvas.GetZIndex(child);
+                if (zIndex > oldOrder)
                 {
-                    Canvas.SetZIndex(child, maxZIndex - 1);
+                    Canvas.SetZIndex(child, --zIndex);
                 }
+                maxZIndex = Math.Max(maxZIndex, zIndex);
             }
-            Canvas.SetZIndex(this, n);
+            Canvas.SetZIndex(this, Math.Max(n, maxZIndex + 1));
         }
 
         void OnRootElementPointerPressed(object sender, Windows.UI.Xaml.Input.PointerRoutedEventArgs e)

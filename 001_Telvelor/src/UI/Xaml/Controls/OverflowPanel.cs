@@ -173,6 +173,10 @@ namespace Telvelor.UI.Xaml.Controls
             // panel's DesiredSize.Width. Otherwise every child is placed side by side.
             if(finalSize.Width > base.DesiredSize.Width)
             {
+                // Clamps again, since children may have been added or removed after the index was
+                // stored. The setter also refreshes both arrows, which the row layout turned off.
+                SelectedIndex = _SelectedIndex;
+
                 if (Children.Count > 0)
                 {
                     // Starts x at minus the total width of the children before the selection. For
@@ -204,8 +208,6 @@ namespace Telvelor.UI.Xaml.Controls
                     }
                 }
 
-                // Only the right arrow state is refreshed here. The left state is left as the
-                // SelectedIndex setter last set it.
                 RightOverflowEnabled = _SelectedIndex < Children.Count - 1;
                 OverflowVisibility = Visibility.Visible;
 

@@ -220,15 +220,16 @@ namespace Telvelor.UI.Xaml.Controls
                 maxHeight = MathEx.Min(maxHeight, HostDargPanel.ParentElement.ActualHeight);
             }
 
-            // Dragging a west edge moves Left by the full delta even when the width is clamped. At
-            // the limit, the panel therefore shifts instead of stopping. For example, at minWidth
-            // 100 with width 100, deltaX 10 moves Left by 10 while the width stays 100.
+            // Dragging a west edge moves Left only by as much as the width changes, so the right
+            // edge stays put and the panel stops at its limits. For example, at minWidth 100 with
+            // width 100, deltaX 10 leaves both Left and the width as they are.
             if (sender == thumbWestNorth || sender == thumbWest || sender == thumbSouthWest)
             {
-                HostDargPanel.Left += deltaX;
                 // Width is based on ActualWidth, which reflects the last layout pass. Several
                 // deltas arriving before a layout pass each start from the same value.
-                HostDargPanel.Width = MathEx.Clamp(HostDargPanel.ActualWidth - deltaX, minWidth, maxWidth);
+                double width = MathEx.Clamp(HostDargPanel.ActualWidth - deltaX, minWidth, maxWidth);
+                HostDargPanel.Left += HostDargPanel.ActualWidth - width;
+                HostDargPanel.Width = width;
             }
             else if (sender == thumbNorthEast || sender == thumbEast || sender == thumbEastSouth)
             {
@@ -239,10 +240,10 @@ namespace Telvelor.UI.Xaml.Controls
             // a single delta.
             if (sender == thumbWestNorth || sender == thumbNorth || sender == thumbNorthEast)
             {
-                // Same as the west side: Top moves by the unclamped deltaY, even when the height
-                // is clamped.
-                HostDargPanel.Top += deltaY;
-                HostDargPanel.Height = MathEx.Clamp(HostDargPanel.ActualHeight - deltaY, minHeight, maxHeight);
+                // Same as the west side: Top moves only by as much as the height changes.
+                double height = MathEx.Clamp(HostDargPanel.ActualHeight - deltaY, minHeight, maxHeight);
+                HostDargPanel.Top += HostDargPanel.ActualHeight - height;
+                HostDargPanel.Height = height;
             }
             else if (sender == thumbSouthWest || sender == thumbSouth || sender == thumbEastSouth)
             {

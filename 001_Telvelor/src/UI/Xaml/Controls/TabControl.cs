@@ -190,8 +190,10 @@ namespace Telvelor.UI.Xaml.Controls
                     SelectedTab = Tabs[newIndex];
                 }
                 // This runs after the nested set, so SelectedIndex already holds the clamped
-                // value. _TabHeader is null if the template has no "Header" part.
-                _TabHeader.Select(SelectedIndex);
+                // value. _TabHeader is null before the template is applied or if it has no
+                // "Header" part.
+                if (_TabHeader != null)
+                    _TabHeader.Select(SelectedIndex);
             }
         }
 
@@ -310,7 +312,8 @@ namespace Telvelor.UI.Xaml.Controls
 
             _TabHeader.Items.Clear();
 
-            if (tabs == null || tabs.Count == 0)
+            // An empty collection still refreshes the add button below.
+            if (tabs == null)
                 return;
 
             foreach (var tab in tabs)
