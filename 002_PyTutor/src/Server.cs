@@ -28,12 +28,13 @@ namespace PyTutor
         public async static Task<Version> GetServerVersionAsync()
         {
             var uri = new UriBuilder("http", Host, Port, "/api/version/");
-            var http = new HttpClient();
+            using (var http = new HttpClient())
+            {
+                string response = await http.GetStringAsync(uri.Uri);
 
-            string response = await http.GetStringAsync(uri.Uri);
-
-            // Throws if the response body does not parse as a version string.
-            return new Version(response);
+                // Throws if the response body does not parse as a version string.
+                return new Version(response);
+            }
         }
 
         static string BuildQuery(ICollection<string> inputs)
@@ -70,13 +71,15 @@ namespace PyTutor
             ICollection<string> inputs,
             VisualizationType type = VisualizationType.ObjectGraph)
         {
-            var http = new HttpClient();
-            var uri = new UriBuilder("http", Host, Port, Path);
-            uri.Query = BuildQuery(inputs);
-            http.DefaultRequestHeaders.Add("X-Sender", SenderIdentity);
-            // The script travels URL-encoded in a request header, not in the query string.
-            http.DefaultRequestHeaders.Add("X-Script", WebUtility.UrlEncode(script));
-            return await http.GetStringAsync(uri.Uri);
+            using (var http = new HttpClient())
+            {
+                var uri = new UriBuilder("http", Host, Port, Path);
+                uri.Query = BuildQuery(inputs);
+                http.DefaultRequestHeaders.Add("X-Sender", SenderIdentity);
+                // The script travels URL-encoded in a request header, not in the query string.
+                http.DefaultRequestHeaders.Add("X-Script", WebUtility.UrlEncode(script));
+                return await http.GetStringAsync(uri.Uri);
+            }
         }
     }
 }

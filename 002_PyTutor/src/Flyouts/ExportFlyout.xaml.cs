@@ -25,8 +25,9 @@ namespace PyTutor.Flyouts
         }
 
         /// <summary>
-        /// Async void, so callers cannot await it. Any render failure is swallowed, leaving the
-        /// previous preview in place, and the ring is always switched off afterwards.
+        /// Async void, so callers cannot await it. A render failure clears the preview, so the
+        /// previous component's image cannot be exported in its place, and the ring is always
+        /// switched off afterwards.
         /// </summary>
         async void ShowPreview(TracePresenterComponent component)
         {
@@ -38,6 +39,7 @@ namespace PyTutor.Flyouts
             }
             catch
             {
+                ImagePreview.Source = null;
             }
             ProgressRing.IsActive = false;
         }

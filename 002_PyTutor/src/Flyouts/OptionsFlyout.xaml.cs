@@ -107,7 +107,8 @@ namespace PyTutor.Flyouts
         {
             DiskUsage = "Deleting Files...";
             // Files with the ".dat" extension are kept and every other top-level file is deleted.
-            // The extension check is case-sensitive.
+            // The extension check is case-sensitive. A file in use is skipped and the rest are
+            // still deleted; the recount shows what is left.
             Task deleteTask = new Task(async () =>
             {
                 try
@@ -115,7 +116,7 @@ namespace PyTutor.Flyouts
                     foreach (StorageFile file in await Windows.Storage.ApplicationData.Current.LocalFolder.GetFilesAsync())
                     {
                         if (System.IO.Path.GetExtension(file.Path) != ".dat")
-                            await file.DeleteAsync();
+                            try { await file.DeleteAsync(); } catch (Exception) { }
                     }      
                 }
                 catch (Exception) { }

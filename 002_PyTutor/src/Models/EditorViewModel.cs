@@ -46,13 +46,23 @@ namespace PyTutor.Models
                 {
                     { typeof(StorageFile), async e=>
                     {
-                        var script = await FileIO.ReadTextAsync((StorageFile)e);
-                        Script = script;
-                        // Waits briefly after the text is set and before the title changes, so the
-                        // title is set last.
-                        await Task.Delay(100);
-                        Title = ((StorageFile)e).DisplayName;
-
+                        // A file that cannot be read leaves the page as it is and says so.
+                        Exception exception = null;
+                        try
+                        {
+                            var script = await FileIO.ReadTextAsync((StorageFile)e);
+                            Script = script;
+                            // Waits briefly after the text is set and before the title changes, so
+                            // the title is set last.
+                            await Task.Delay(100);
+                            Title = ((StorageFile)e).DisplayName;
+                        }
+                        catch (Exception ex)
+                        {
+                            exception = ex;
+                        }
+                        if (exception != null)
+                            await ShowFileError("Failed to Open File", exception);
                     }},
                     { typeof(ScriptHistoryItem), async e=>{
                             LoadRecentScript((ScriptHistoryItem)e);
@@ -62,8 +72,8 @@ namespace PyTutor.Models
                     }}
                 });
 
-                // Set only after the awaited handler returns; if reading the file throws, this
-                // line is not reached and IsWorking stays true.
+                // Set only after the awaited handler returns; each handler keeps its failures to
+                // itself.
                 IsWorking = false;
             }
         }
@@ -338,8 +348,18 @@ namespace PyTutor.Models
             {
                 IsWorking = true;
                 LoadingMessage = Resources.GetString("MSG_SAVEING");
-                await FileIO.WriteTextAsync(file, Script);
+                Exception exception = null;
+                try
+                {
+                    await FileIO.WriteTextAsync(file, Script);
+                }
+                catch (Exception ex)
+                {
+                    exception = ex;
+                }
                 IsWorking = false;
+                if (exception != null)
+                    await ShowFileError("Failed to Save File", exception);
             });
         }
         #endregion
@@ -365,12 +385,30 @@ namespace PyTutor.Models
             picker.OpenFile(async file =>
             {
                 IsWorking = true;
-                var script = await FileIO.ReadTextAsync(file);
-                // Opening replaces the text but leaves Title unchanged, unlike the file path in
-                // OnParameterRecieved.
-                Script = script;
+                Exception exception = null;
+                try
+                {
+                    var script = await FileIO.ReadTextAsync(file);
+                    // Opening replaces the text but leaves Title unchanged, unlike the file path in
+                    // OnParameterRecieved.
+                    Script = script;
+                }
+                catch (Exception ex)
+                {
+                    exception = ex;
+                }
                 IsWorking = false;
+                if (exception != null)
+                    await ShowFileError("Failed to Open File", exception);
             });
+        }
+
+        /// <summary>
+        /// Tells the user that a file could not be opened or saved; the page is left as it was.
+        /// </summary>
+        static async Task ShowFileError(string title, Exception exception)
+        {
+            await new MessageDialog("Error message: " + exception.Message, title).TryShowAsync();
         }
 
         #endregion

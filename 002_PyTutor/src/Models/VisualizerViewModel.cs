@@ -295,10 +295,20 @@ namespace PyTutor.Models
             {
                 this.IsWorking = true;
                 this.LoadingMessage = "Saving Session";
-                await this.SaveSession(file);
+                Exception exception = null;
+                try
+                {
+                    await this.SaveSession(file);
+                }
+                catch (Exception ex)
+                {
+                    exception = ex;
+                }
                 // A short pause keeps the saving indicator visible for very quick saves.
                 await Task.Delay(100);
                 this.IsWorking = false;
+                if (exception != null)
+                    await new MessageDialog("Error message: " + exception.Message, "Failed to Save Session").TryShowAsync();
             });
         }
         /// <summary>
@@ -310,8 +320,13 @@ namespace PyTutor.Models
             // The session takes the file's display name, not SessionName, so a renamed save shows
             // the new name.
             var session = new Session(file.DisplayName, this.View.TracesPresenter);
-            var stream = await file.OpenStreamForWriteAsync();
-            session.SaveToStream(stream);
+            // Emptied first, so a shorter session leaves no tail of an older one behind, and closed
+            // so the file can be opened again.
+            using (var stream = await file.OpenStreamForWriteAsync())
+            {
+                stream.SetLength(0);
+                session.SaveToStream(stream);
+            }
             // History keys sessions by full path, so saving to the same file again refers to the
             // same entry.
             History.AddSession(file.Path, session);
@@ -450,8 +465,8 @@ namespace PyTutor.Models
             try
             {
                 Session session;
-                var istream = await sessionFile.OpenStreamForReadAsync();
-                session = Session.ReadFromStream(istream);
+                using (var istream = await sessionFile.OpenStreamForReadAsync())
+                    session = Session.ReadFromStream(istream);
                 this.SessionName = session.SessionName;
                 await this.LoadTraces(VisualTracesCollection.LoadJson(session.Json), session.CurrentStep);
                 // Recorded only after the traces load, so a file that fails to parse does not

@@ -75,9 +75,9 @@ namespace PyTutor.Views
 
         internal void OnLoadState(Telvelor.ApplicationModel.Navigation.PageState pageState)
         {
-            // Passing null for the vertical offset leaves it unchanged, and a zoom factor of 0 is
-            // outside the valid range, so only the horizontal position is meant to be restored.
-            this.MainScrollViewer.ChangeView(pageState.Get<double>("MainScrollViewer_HOffset"), null, 0);
+            // Passing null for the vertical offset and the zoom factor leaves them unchanged, so
+            // only the horizontal position is restored.
+            this.MainScrollViewer.ChangeView(pageState.Get<double>("MainScrollViewer_HOffset"), null, null);
         }
 
         #endregion

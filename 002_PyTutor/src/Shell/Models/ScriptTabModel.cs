@@ -184,11 +184,27 @@ namespace PyTutor.Shell.Models
         {
             IsWorking = true;
             // The file and header are set before the read, so the tab points at the new file even
-            // while loading.
+            // while loading. A file that cannot be read is let go again, so Save asks for a new one
+            // rather than overwriting it.
             _File = file;
             View.Header = file.Name;
-            View.Text = await FileIO.ReadTextAsync(file);
+            Exception exception = null;
+            try
+            {
+                View.Text = await FileIO.ReadTextAsync(file);
+            }
+            catch (Exception ex)
+            {
+                exception = ex;
+                _File = null;
+            }
             IsWorking = false;
+
+            if (exception != null)
+                await new MessageDialog(
+                    "Something went wrong while trying to load the file. Error message: " + exception.Message,
+                    "Failed to Load File")
+                    .TryShowAsync();
         }
 
         public async void SaveFile(StorageFile file)
@@ -196,8 +212,24 @@ namespace PyTutor.Shell.Models
             IsWorking = true;
             _File = file;
             View.Header = file.Name;
-            await FileIO.WriteTextAsync(file, View.Text);
+            // As in LoadFile, a file that cannot be written is let go.
+            Exception exception = null;
+            try
+            {
+                await FileIO.WriteTextAsync(file, View.Text);
+            }
+            catch (Exception ex)
+            {
+                exception = ex;
+                _File = null;
+            }
             IsWorking = false;
+
+            if (exception != null)
+                await new MessageDialog(
+                    "Something went wrong while trying to save the file. Error message: " + exception.Message,
+                    "Failed to Save File")
+                    .TryShowAsync();
         }
 
         #endregion
