@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Runtime.Serialization.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using Windows.Data.Json;
 using Windows.Storage;
@@ -161,12 +162,16 @@ namespace PyTutor.Data
         #endregion
 
         #region Serialization
+        // Held by each write, so two changes in quick succession write one after the other.
+        static readonly SemaphoreSlim _Writing = new SemaphoreSlim(1);
+
         /// <summary>
         /// Async void: callers cannot await the write, and any failure is swallowed, so a save can
-        /// be lost without notice.
+        /// be lost without notice. Each write takes the items as they are when its turn comes.
         /// </summary>
         private async static void Serialize<T>(string fileName, IEnumerable<T> items)
         {
+            await _Writing.WaitAsync();
             try
             {
                 // Serializer type must match the one used in Deserialize, or saved files will not
@@ -180,6 +185,10 @@ namespace PyTutor.Data
             }
             catch
             {
+            }
+            finally
+            {
+                _Writing.Release();
             }
         }
 

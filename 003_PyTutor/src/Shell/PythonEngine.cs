@@ -82,26 +82,34 @@ namespace PyTutor.Shell
         /// <summary>
         /// Executes the python script.
         /// </summary>
-        /// <returns>Returns a task whose result is the exception raised while dispatching, or null.</returns>
+        /// <returns>Returns a task whose result is the exception raised while dispatching or invoking the script, or null.</returns>
         public async Task<Exception> ExecuteScript(string script)
         {
             try
             {
                 // The inner lambda is async void, so RunAsync completes once the script call is
-                // started, not when it finishes; exceptions from InvokeScriptAsync are not caught
-                // here.
+                // started; the call's own outcome comes back through invoked.
+                var invoked = new TaskCompletionSource<Exception>();
                 await this.webView.Dispatcher.RunAsync(CoreDispatcherPriority.Low, async () =>
                 {
-                    await this.webView.InvokeScriptAsync("evalPy", new[] { script });
+                    try
+                    {
+                        await this.webView.InvokeScriptAsync("evalPy", new[] { script });
+                        invoked.SetResult(null);
+                    }
+                    catch (Exception ex)
+                    {
+                        invoked.SetResult(ex);
+                    }
                 });
+                return await invoked.Task;
             }
             catch (Exception e)
             {
-                // Dispatch failures are returned rather than thrown, so callers must check the
-                // result for null.
+                // Failures are returned rather than thrown, so callers must check the result for
+                // null.
                 return e;
             }
-            return null;
         }
 
         /// <summary>

@@ -35,15 +35,14 @@ namespace PyTutor.UI.Controls
 
         public string Label
         {
-            // The cast lets Label read back null. FrameLabel below calls ToString and so needs a
-            // value first.
+            // The cast lets Label read back null, as FrameLabel below does.
             get { return (string)GetValue(LabelProperty); }
             set { SetValue(LabelProperty, value); }
         }
 
         public string FrameLabel
         {
-            get { return GetValue(FrameLabelProperty).ToString(); }
+            get { return (string)GetValue(FrameLabelProperty); }
             set { SetValue(FrameLabelProperty, value); }
         }
 

@@ -222,8 +222,9 @@ namespace PyTutor.UI.Controls
             {
                 // Index and item move together, so containers must be in the same order as Items.
                 item = (FrameworkElement)dictPresenter.ContainerFromIndex(i);
-                // Resolved at run time, so each pair must expose a Value with an ObjectType.
-                if (pyPair.Value.ObjectType == PythonObjectType.HeapReferance)
+                // Resolved at run time, so each pair must expose a Value with an ObjectType. Pairs
+                // whose container is not realized yet get no arrow.
+                if (item != null && pyPair.Value.ObjectType == PythonObjectType.HeapReferance)
                     DrawConnector((PyReference)pyPair.Value, item, isPrimary);
 
                 i++;

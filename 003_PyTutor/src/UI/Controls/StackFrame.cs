@@ -25,9 +25,8 @@ namespace PyTutor.UI.Controls
 
         public string Label
         {
-            // Read only after Label is set; the registered default is null and ToString is called
-            // on it.
-            get { return GetValue(LabelProperty).ToString(); }
+            // The cast lets Label read back the registered default, null.
+            get { return (string)GetValue(LabelProperty); }
             set { SetValue(LabelProperty, value); }
         }
     }

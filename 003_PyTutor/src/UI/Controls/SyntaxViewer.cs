@@ -216,14 +216,14 @@ namespace PyTutor.UI.Controls
         /// </summary>
         protected void OnSelectedLineChanged(int oldValue, int newValue)
         {
-            if (highlightLineStoryboard == null) return;
-
             // process request if we've already applied template
             if (_TextView == null)
             {
                 pendingMove = true; // Process when visual templated is applied
                 return;
             }
+
+            if (highlightLineStoryboard == null) return;
 
 
             // With LineHeight 20, line 1 maps to 0 and line 5 to 80.

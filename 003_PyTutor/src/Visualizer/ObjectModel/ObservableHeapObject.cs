@@ -35,12 +35,12 @@ namespace PyTutor.Visualizer.ObjectModel
             get { return _Object; }
             set
             {
-                // Compared by reference. Label is refreshed through the field, so listeners get an
-                // "Object" notification but none for "Label".
+                // Compared by reference. Label is refreshed through its setter, so listeners hear of
+                // both changes.
                 if (_Object != value)
                 {
                     _Object = value;
-                    _Label = PyObject.Helper.GetLabel(_Object);
+                    Label = PyObject.Helper.GetLabel(_Object);
                     OnPropertyChanged("Object");
                 }
             }

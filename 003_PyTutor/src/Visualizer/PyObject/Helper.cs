@@ -92,9 +92,7 @@ namespace PyTutor.Visualizer.PyObject
                     return new PyType(value["RPR"].GetString(), PythonObjectType.Self);
 
                 case PythonObjectType.Type:
-                    // A "Type" value is built with the Self tag, so it reports ObjectType Self,
-                    // not Type.
-                    return new PyType(value["RPR"].GetString(), PythonObjectType.Self);
+                    return new PyType(value["RPR"].GetString(), PythonObjectType.Type);
 
                 case PythonObjectType.List:
                     return PyCollection.LoadJson(value, PyCollectionType.Mutable);
